@@ -1231,13 +1231,16 @@ namespace CompleteSetup
 
                                                 // Only common entries listed in the filtered
                                                 // manifest are written. The others are skipped, and
-                                                // the progress count does not change for them.
+                                                // the progress count does not change for them. A
+                                                // skipped entry's bytes are passed over in the
+                                                // stream, so the next entry reads its own.
                                                 if (this.commonInstallFiles.Contains(itemEntry.RelativePath))
                                                 {
                                                     GZip.WriteToFile(fsStream2, itemEntry.Length, destFolder + itemEntry.RelativePath, true, false);
                                                 }
                                                 else
                                                 {
+                                                    fsStream2.Seek(itemEntry.Length, SeekOrigin.Current);
                                                     continue;
                                                 }
                                             }
@@ -1423,7 +1426,7 @@ namespace CompleteSetup
 
                 // A file named in the manifest but missing on disk marks the install as
                 // unsuccessful, even after the service step succeeded.
-                if (CheckReqFilesToCopy(filePath, "eWebReportsScheduler") == "Failure")
+                if (CheckReqFilesToCopy(filePath, ROOT_FILE_PATH) == "Failure")
                 {
                     tabPage5.Title = "Installation Unsuccessful";
                 }

@@ -1,0 +1,11 @@
+namespace CompleteSetup
+{
+    /// <summary>
+    /// The applications that TaltaVo installs into IIS.
+    /// </summary>
+    public enum InstallAppType
+    {
+        LanvalinWeb,
+        LanvalinWebAPI
+    }
+}
