@@ -33,8 +33,7 @@ namespace CompleteSetup
         /// </summary>
         public static ServiceState GetServiceStatus(string serviceName)
         {
-            string output;
-            RunSc("query \"" + serviceName + "\"", out output);
+            string output = RunSc("query \"" + serviceName + "\"");
             if (output.Contains("FAILED " + ERROR_SERVICE_DOES_NOT_EXIST))
             {
                 return ServiceState.NotFound;
@@ -54,14 +53,12 @@ namespace CompleteSetup
 
         public static void StopService(string serviceName)
         {
-            string output;
-            RunSc("stop \"" + serviceName + "\"", out output);
+            RunSc("stop \"" + serviceName + "\"");
         }
 
         public static void StartService(string serviceName)
         {
-            string output;
-            RunSc("start \"" + serviceName + "\"", out output);
+            RunSc("start \"" + serviceName + "\"");
         }
 
         /// <summary>
@@ -70,14 +67,12 @@ namespace CompleteSetup
         /// </summary>
         public static void Install(string serviceName, string displayName, string exePath)
         {
-            string output;
-            RunSc("create \"" + serviceName + "\" binPath= \"\\\"" + exePath + "\\\"\" DisplayName= \"" + displayName + "\" start= auto", out output);
+            RunSc("create \"" + serviceName + "\" binPath= \"\\\"" + exePath + "\\\"\" DisplayName= \"" + displayName + "\" start= auto");
         }
 
         public static void UpdateServicePath(string serviceName, string exePath)
         {
-            string output;
-            RunSc("config \"" + serviceName + "\" binPath= \"\\\"" + exePath + "\\\"\"", out output);
+            RunSc("config \"" + serviceName + "\" binPath= \"\\\"" + exePath + "\\\"\"");
         }
 
         /// <summary>
@@ -85,14 +80,17 @@ namespace CompleteSetup
         /// </summary>
         public static void Uninstall(string serviceName)
         {
-            string output;
-            if (RunSc("delete \"" + serviceName + "\"", out output) != 0)
+            string output = RunSc("delete \"" + serviceName + "\"");
+            if (!output.Contains("SUCCESS"))
             {
                 throw new Exception(output.Trim());
             }
         }
 
-        private static int RunSc(string arguments, out string output)
+        /// <summary>
+        /// Runs sc.exe and returns what it printed.
+        /// </summary>
+        private static string RunSc(string arguments)
         {
             ProcessStartInfo startInfo = new ProcessStartInfo("sc.exe", arguments);
             startInfo.UseShellExecute = false;
@@ -100,9 +98,9 @@ namespace CompleteSetup
             startInfo.CreateNoWindow = true;
             using (Process process = Process.Start(startInfo))
             {
-                output = process.StandardOutput.ReadToEnd();
+                string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
-                return process.ExitCode;
+                return output;
             }
         }
     }
