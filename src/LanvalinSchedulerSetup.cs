@@ -963,6 +963,7 @@ namespace CompleteSetup
                 worker.DoWork += new DoWorkEventHandler(CopyFiles);
                 worker.ProgressChanged += new ProgressChangedEventHandler(CopyFilesProgressChanged);
                 worker.WorkerReportsProgress = true;
+                worker.WorkerSupportsCancellation = true;
                 // Everything after this runs on the worker thread. UI changes go through Invoke
                 // with the delegates below.
                 worker.RunWorkerAsync(totalFileCount);
@@ -1054,11 +1055,11 @@ namespace CompleteSetup
             }
             finally
             {
-                tw.Close();
-                tw.Dispose();
+                tw?.Close();
+                tw?.Dispose();
 
-                sr.Close();
-                sr.Dispose();
+                sr?.Close();
+                sr?.Dispose();
 
                 // The temporary copy of the manifest is always removed. Only the filtered manifest
                 // stays, for CheckReqFilesToCopy.
@@ -1094,7 +1095,7 @@ namespace CompleteSetup
                 {
                     this.WizardControl1.Invoke(new ChangeLabel(SetLabelStopService));
                     new CreateServiceDelegate(WindowsServiceInstaller.StopService).Invoke(serviceName);
-                    progressBar1.Minimum = 0;
+                    this.WizardControl1.Invoke(new Change(ProgressBarMin), new object[] { 0 });
                     this.WizardControl1.Invoke(new ProgressBarMaxDelegate(ProgressBarMax));
 
                     // The loop runs 121 times, matching ProgressBarMax's limit of 120. State is
@@ -1102,6 +1103,8 @@ namespace CompleteSetup
                     // service reports Stop, each pass sleeps only 10 ms, so the bar fills quickly.
                     for (int intloop = 0; intloop <= 120; intloop++)
                     {
+                        if ((sender as BackgroundWorker).CancellationPending)
+                            return;
                         if (status == ServiceState.Stop)
                             System.Threading.Thread.Sleep(10);
                         else
@@ -1123,8 +1126,8 @@ namespace CompleteSetup
                     // with a failure message and copies nothing.
                     if (status != ServiceState.Stop)
                     {
-                        labelFinish.Text = "Lanvalin Scheduler Installation was Unsuccessful. Unable to stop Lanvalin Scheduler service at this time.";
-                        tabPage5.Title = "Installation Unsuccessful";
+                        this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Lanvalin Scheduler Installation was Unsuccessful. Unable to stop Lanvalin Scheduler service at this time." });
+                        this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Unsuccessful" });
                         this.WizardControl1.Invoke(new WizardControlMoveNextCallback(WizardControlMoveNext));
                         return;
                     }
@@ -1145,7 +1148,7 @@ namespace CompleteSetup
                 SetupUtils.CreateDirectories(filePath, ROOT_FILE_PATH);
                 
                 Assembly asmb = Assembly.GetExecutingAssembly();
-                progressBar1.Minimum = 0;
+                this.WizardControl1.Invoke(new Change(ProgressBarMin), new object[] { 0 });
                 this.WizardControl1.Invoke(new ProgressBarMaxDelegate(ProgressBarMaxFiles));
                 string[] resources = asmb.GetManifestResourceNames();
                 foreach (var item in resources)
@@ -1191,6 +1194,8 @@ namespace CompleteSetup
 
                                         foreach (GZippedFile itemEntry in this.filesInfoAr)
                                         {
+                                            if ((sender as BackgroundWorker).CancellationPending)
+                                                return;
                                             try
                                             {
                                                 if (File.Exists(this.filePath + itemEntry.RelativePath))
@@ -1221,6 +1226,8 @@ namespace CompleteSetup
                                         string destFolder = filePath.TrimEnd('\\');
                                         foreach (GZippedFile itemEntry in this.commonFilesInfoAr)
                                         {
+                                            if ((sender as BackgroundWorker).CancellationPending)
+                                                return;
                                             try
                                             {                                                
                                                 if (File.Exists(destFolder + itemEntry.RelativePath))
@@ -1262,7 +1269,7 @@ namespace CompleteSetup
                                         // LOCAL SERVICE rights are granted only after every file
                                         // is in place, so the inherited rule reaches the new
                                         // files.
-                                        ScheduleServiceFinish(filePath);
+                                        this.WizardControl1.Invoke(new CreateServiceDelegate(ScheduleServiceFinish), new object[] { filePath });
 
                                     }
                                 }
@@ -1309,6 +1316,8 @@ namespace CompleteSetup
                         }
                     }
                 }
+                if ((sender as BackgroundWorker).CancellationPending)
+                    return;
                 this.WizardControl1.Invoke(new ChangeLabel(SetLabelInstallService));
                 // The browser archive is expected in the install folder and is unpacked there
                 // after the file copy.
@@ -1323,7 +1332,7 @@ namespace CompleteSetup
                     WindowsServiceInstaller.Install(serviceName, serviceDisplayName, filePath + "eWebReportsScheduler.exe");
                     this.WizardControl1.Invoke(new ChangeLabel(SetLabelInstallService));
                     (sender as BackgroundWorker).ReportProgress(0);
-                    progressBar1.Minimum = 0;
+                    this.WizardControl1.Invoke(new Change(ProgressBarMin), new object[] { 0 });
                     this.WizardControl1.Invoke(new ProgressBarMaxDelegate(ProgressBarMax));
                     for (int intloop = 0; intloop <= 120; intloop++)
                     {
@@ -1361,7 +1370,7 @@ namespace CompleteSetup
                         new CreateServiceDelegate(WindowsServiceInstaller.StartService).Invoke(serviceName);
                         this.WizardControl1.Invoke(new ChangeLabel(SetLabelStartService));
                         (sender as BackgroundWorker).ReportProgress(0);
-                        progressBar1.Minimum = 0;
+                        this.WizardControl1.Invoke(new Change(ProgressBarMin), new object[] { 0 });
                         this.WizardControl1.Invoke(new ProgressBarMaxDelegate(ProgressBarMax));
                         for (int intloop = 0; intloop <= 120; intloop++)
                         {
@@ -1390,36 +1399,36 @@ namespace CompleteSetup
                 switch (status)
                 {
                     case ServiceState.Starting:
-                        labelFinish.Text = "Lanvalin Scheduler has been successfully Installed.";
-                        tabPage5.Title = "Installation Complete";
+                        this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Lanvalin Scheduler has been successfully Installed." });
+                        this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Complete" });
                         break;
                     case ServiceState.Run:
-                        labelFinish.Text = "Lanvalin Scheduler has been successfully Installed.";
-                        tabPage5.Title = "Installation Complete";
+                        this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Lanvalin Scheduler has been successfully Installed." });
+                        this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Complete" });
                         break;
                     case ServiceState.NotFound:
                         status = WindowsServiceInstaller.GetServiceStatus(serviceName);
-                        labelFinish.Text = "Lanvalin Scheduler Installation was Unsuccessful.";
-                        tabPage5.Title = "Installation Unsuccessful";
+                        this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Lanvalin Scheduler Installation was Unsuccessful." });
+                        this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Unsuccessful" });
                         break;
                     case ServiceState.Unknown:
                         status = WindowsServiceInstaller.GetServiceStatus(serviceName);
-                        labelFinish.Text = "Lanvalin Scheduler Installation was Unsuccessful.";
-                        tabPage5.Title = "Installation Unsuccessful";
+                        this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Lanvalin Scheduler Installation was Unsuccessful." });
+                        this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Unsuccessful" });
                         break;
                     case ServiceState.Stop:
                         if (isNewInstall || (initialStatus == ServiceState.Stop))
                         {
-                            labelFinish.Text = "Since this is the first time the Scheduling Service is installed," + System.Environment.NewLine +
+                            this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Since this is the first time the Scheduling Service is installed," + System.Environment.NewLine +
                                 "configure the service as described in the Installation Guide," + System.Environment.NewLine +
-                                "and start the service.";
-                            tabPage5.Title = "Installation Complete";
+                                "and start the service." });
+                            this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Complete" });
                         }
                         else
                         {
                             status = WindowsServiceInstaller.GetServiceStatus(serviceName);
-                            labelFinish.Text = "Lanvalin Scheduler Installation was Unsuccessful.";
-                            tabPage5.Title = "Installation Unsuccessful";
+                            this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Lanvalin Scheduler Installation was Unsuccessful." });
+                            this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Unsuccessful" });
                         }
                         break;
                 }
@@ -1428,7 +1437,7 @@ namespace CompleteSetup
                 // unsuccessful, even after the service step succeeded.
                 if (CheckReqFilesToCopy(filePath, ROOT_FILE_PATH) == "Failure")
                 {
-                    tabPage5.Title = "Installation Unsuccessful";
+                    this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Unsuccessful" });
                 }
 
                 // The uninstall entries are written whatever the result, just before the wizard
@@ -1630,6 +1639,8 @@ namespace CompleteSetup
             Pen p = new Pen(Color.Gray, 1);
             g.DrawLine(p, 0, 66, 616, 66);
             g.DrawLine(p, 0, 333, 616, 333);
+            p.Dispose();
+            g.Dispose();
         }
         #endregion
 
@@ -1673,6 +1684,21 @@ namespace CompleteSetup
             progressBar1.Maximum = totalFileCount;
             this.showlabelFileCopyStatus = true;
         }
+
+        private void ProgressBarMin(int i)
+        {
+            progressBar1.Minimum = i;
+        }
+
+        private void SetFinishText(string text)
+        {
+            labelFinish.Text = text;
+        }
+
+        private void SetFinishTitle(string title)
+        {
+            tabPage5.Title = title;
+        }
         #endregion
 
         #region Delegates
@@ -1680,6 +1706,7 @@ namespace CompleteSetup
         private delegate void WizardControlMoveNextCallback();
         private delegate void Change(int i);
         private delegate void ChangeLabel();
+        private delegate void ChangeText(string text);
         private delegate void RaiseException(object[] obj);
         private delegate void ChangeFileCopyCheck(object[] obj);
         private delegate void ChangeFinalLabel(object[] obj);
@@ -1762,10 +1789,11 @@ namespace CompleteSetup
         /// </summary>
         public string CheckReqFilesToCopy(string folderPath, string application)
         {
+            StreamReader sr = null;
             try
             {
 
-                StreamReader sr = File.OpenText(folderPath + "eWebReportsManifest.txt");
+                sr = File.OpenText(folderPath + "eWebReportsManifest.txt");
                 string s = sr.ReadLine();
 
                 while (s != null)
@@ -1784,6 +1812,7 @@ namespace CompleteSetup
                             object[] myObjAry1 = new object[1];
                             myObjAry1[0] = new object[] { folderPath + s };
                             this.WizardControl1.Invoke(new ChangeFinalLabel(SetFinalLabel), myObjAry1);
+                            sr.Close();
                             return OperationalResult.Failure.ToString();
                         }
                     }
@@ -1799,6 +1828,7 @@ namespace CompleteSetup
             }
             catch (Exception ex)
             {
+                sr?.Close();
                 object[] myObjAry = new object[1];
                 myObjAry[0] = new object[] { ex.Message };
 

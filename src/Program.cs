@@ -106,6 +106,7 @@ namespace CompleteSetup
                                 // the launcher is copied from.
                                 path = key.GetValue("ImagePath").ToString().Replace("eWebReportsScheduler.exe", "");
                                 path = path.Trim(new char[] { '\"' });
+                                key.Close();
                             }
                             else
                             {
@@ -150,6 +151,7 @@ namespace CompleteSetup
                                 // as the image name.
                                 path = key.GetValue("ImagePath").ToString().Replace("Monitoring.exe", "");
                                 path = path.Trim(new char[] { '\"' });
+                                key.Close();
                             }
                             else
                             {

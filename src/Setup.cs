@@ -91,6 +91,7 @@ namespace CompleteSetup
 			ProcessCompleteCallback cb = new ProcessCompleteCallback(ProcessComplete);
 			// Exited fires on a worker thread, so control access is marshalled to the UI thread.
 			this.Invoke(cb);
+			((Process)sender).Dispose();
 		}
 
 		private void ProcessComplete()
@@ -133,6 +134,8 @@ namespace CompleteSetup
 					WebServiceBtn.Enabled = false;
 					SchedulerServiceBtn.Enabled = false;
 				}
+				if (InetStp != null)
+					InetStp.Close();
 			}
 			catch (Exception ex)
 			{

@@ -24,6 +24,8 @@ namespace CompleteSetup.Tests
             {
                 try
                 {
+                    // As under a debugger: a control touched off its own thread throws.
+                    Control.CheckForIllegalCrossThreadCalls = true;
                     setup.Show();
                     Assert.Equal("Installation Complete: Since this is the first time the Scheduling Service is installed,",
                         Install(setup, folder, name).Split('\n')[0].TrimEnd('\r'));
@@ -50,6 +52,7 @@ namespace CompleteSetup.Tests
                 }
                 finally
                 {
+                    Control.CheckForIllegalCrossThreadCalls = false;
                     Ui.RemoveService(serviceName, folder);
                 }
             }
