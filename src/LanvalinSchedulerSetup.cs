@@ -1095,7 +1095,6 @@ namespace CompleteSetup
                 {
                     this.WizardControl1.Invoke(new ChangeLabel(SetLabelStopService));
                     new CreateServiceDelegate(WindowsServiceInstaller.StopService).Invoke(serviceName);
-                    this.WizardControl1.Invoke(new Change(ProgressBarMin), new object[] { 0 });
                     this.WizardControl1.Invoke(new ProgressBarMaxDelegate(ProgressBarMax));
 
                     // The loop runs 121 times, matching ProgressBarMax's limit of 120. State is
@@ -1148,7 +1147,6 @@ namespace CompleteSetup
                 SetupUtils.CreateDirectories(filePath, ROOT_FILE_PATH);
                 
                 Assembly asmb = Assembly.GetExecutingAssembly();
-                this.WizardControl1.Invoke(new Change(ProgressBarMin), new object[] { 0 });
                 this.WizardControl1.Invoke(new ProgressBarMaxDelegate(ProgressBarMaxFiles));
                 string[] resources = asmb.GetManifestResourceNames();
                 foreach (var item in resources)
@@ -1332,7 +1330,6 @@ namespace CompleteSetup
                     WindowsServiceInstaller.Install(serviceName, serviceDisplayName, filePath + "eWebReportsScheduler.exe");
                     this.WizardControl1.Invoke(new ChangeLabel(SetLabelInstallService));
                     (sender as BackgroundWorker).ReportProgress(0);
-                    this.WizardControl1.Invoke(new Change(ProgressBarMin), new object[] { 0 });
                     this.WizardControl1.Invoke(new ProgressBarMaxDelegate(ProgressBarMax));
                     for (int intloop = 0; intloop <= 120; intloop++)
                     {
@@ -1370,7 +1367,6 @@ namespace CompleteSetup
                         new CreateServiceDelegate(WindowsServiceInstaller.StartService).Invoke(serviceName);
                         this.WizardControl1.Invoke(new ChangeLabel(SetLabelStartService));
                         (sender as BackgroundWorker).ReportProgress(0);
-                        this.WizardControl1.Invoke(new Change(ProgressBarMin), new object[] { 0 });
                         this.WizardControl1.Invoke(new ProgressBarMaxDelegate(ProgressBarMax));
                         for (int intloop = 0; intloop <= 120; intloop++)
                         {
@@ -1675,19 +1671,16 @@ namespace CompleteSetup
         /// </summary>
         private void ProgressBarMax()
         {
+            progressBar1.Minimum = 0;
             progressBar1.Maximum = 120;
             this.showlabelFileCopyStatus = false;
         }
 
         private void ProgressBarMaxFiles()
         {
+            progressBar1.Minimum = 0;
             progressBar1.Maximum = totalFileCount;
             this.showlabelFileCopyStatus = true;
-        }
-
-        private void ProgressBarMin(int i)
-        {
-            progressBar1.Minimum = i;
         }
 
         private void SetFinishText(string text)
