@@ -82,13 +82,13 @@ namespace CompleteSetup
         private Label label15;
         private Label label6;
         private Label label16;
-        private TextBox txtVDirName;
+        private TextBox txtServiceName;
 
 
         private string[] doNotOverWrite = new string[] { @"\eWebReportsScheduler.xml", @"\Monitoring.sqlite" };  
         private string selectedPath = String.Empty;
         private bool loadServices = true;
-        private string seviceUser = "Everyone";
+        private string serviceUser = "Everyone";
         private bool isValidTabMove = true;
         private bool showlabelFileCopyStatus = true;
 
@@ -125,7 +125,7 @@ namespace CompleteSetup
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(LanvalinSchedulerSetup));
             this.tabPage2 = new WizardTab.WizardTabPage();
             this.label16 = new System.Windows.Forms.Label();
-            this.txtVDirName = new System.Windows.Forms.TextBox();
+            this.txtServiceName = new System.Windows.Forms.TextBox();
             this.label15 = new System.Windows.Forms.Label();
             this.cmbServices = new System.Windows.Forms.ComboBox();
             this.label3 = new System.Windows.Forms.Label();
@@ -242,7 +242,7 @@ namespace CompleteSetup
             // 
             this.tabPage2.BackColor = System.Drawing.SystemColors.Control;
             this.tabPage2.Controls.Add(this.label16);
-            this.tabPage2.Controls.Add(this.txtVDirName);
+            this.tabPage2.Controls.Add(this.txtServiceName);
             this.tabPage2.Controls.Add(this.label15);
             this.tabPage2.Controls.Add(this.cmbServices);
             this.tabPage2.Controls.Add(this.label3);
@@ -273,14 +273,14 @@ namespace CompleteSetup
             this.label16.TabIndex = 43;
             this.label16.Text = "Service Name";
             // 
-            // txtVDirName
+            // txtServiceName
             // 
-            this.txtVDirName.Font = new System.Drawing.Font("Arial", 9F);
-            this.txtVDirName.Location = new System.Drawing.Point(8, 121);
-            this.txtVDirName.Name = "txtVDirName";
-            this.txtVDirName.Size = new System.Drawing.Size(390, 24);
-            this.txtVDirName.TabIndex = 42;
-            this.txtVDirName.Text = ROOT_FILE_PATH;
+            this.txtServiceName.Font = new System.Drawing.Font("Arial", 9F);
+            this.txtServiceName.Location = new System.Drawing.Point(8, 121);
+            this.txtServiceName.Name = "txtServiceName";
+            this.txtServiceName.Size = new System.Drawing.Size(390, 24);
+            this.txtServiceName.TabIndex = 42;
+            this.txtServiceName.Text = ROOT_FILE_PATH;
             // 
             // label15
             // 
@@ -627,8 +627,8 @@ namespace CompleteSetup
             this.Name = "LanvalinSchedulerSetup";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Lanvalin Scheduler Setup";
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.WebAppSetupForm_FormClosed);
-            this.Load += new System.EventHandler(this.WebAppSetupForm_Load);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.LanvalinSchedulerSetup_FormClosed);
+            this.Load += new System.EventHandler(this.LanvalinSchedulerSetup_Load);
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.MainForm_Paint);
             ((System.ComponentModel.ISupportInitialize)(this.WizardLogo)).EndInit();
             this.WizardControl1.ResumeLayout(false);
@@ -657,7 +657,7 @@ namespace CompleteSetup
         /// Parameter - Event Object and Event Args
         /// Returns Void
         /// </summary> 
-        private void WebAppSetupForm_Load(object sender, EventArgs e)
+        private void LanvalinSchedulerSetup_Load(object sender, EventArgs e)
         {
             WizardControl1.HideTabs = true;
         }
@@ -706,7 +706,7 @@ namespace CompleteSetup
                         }
                             
                         labelFolder.Text = txtFolderPath.Text.Trim();
-						serviceDisplayName = txtVDirName.Text;
+						serviceDisplayName = txtServiceName.Text;
 						// The Windows service name always starts with "eWebReportsScheduler". Any
 						// other display name is added after an underscore, so "Reports" gives
 						// "eWebReportsScheduler_Reports", and the default "LanvalinScheduler"
@@ -757,7 +757,7 @@ namespace CompleteSetup
                             }
                         }
 
-                        labelServicesFor.Text = seviceUser;
+                        labelServicesFor.Text = serviceUser;
 
                         break;
                     }
@@ -913,13 +913,12 @@ namespace CompleteSetup
 
         private bool InstallationPathExists(string path)
         {
-            bool isNullOrEmpty = true;
-            // This returns true when the folder exists, whatever the variable name says.
+            bool pathExists = true;
             if (!Directory.Exists(path))
             {
-                isNullOrEmpty = false;
+                pathExists = false;
             }
-            return isNullOrEmpty;
+            return pathExists;
         }
 
         public void UpdateService()
@@ -1010,14 +1009,14 @@ namespace CompleteSetup
                     {
                         if (s.StartsWith(@"LanvalinCommon\"))
                         {
-                            string[] notSupportedFiles = s.Split('|');
-                            foreach (string nonS in notSupportedFiles)
+                            string[] lineParts = s.Split('|');
+                            foreach (string linePart in lineParts)
                             {
-                                if(nonS.StartsWith(application + @"\"))
+                                if(linePart.StartsWith(application + @"\"))
                                 {
                                     foreach (GZippedFile item in commonFilesInfoAr)
                                     {
-                                        if (Path.GetFileName(item.RelativePath) == notSupportedFiles[notSupportedFiles.Length - 1])
+                                        if (Path.GetFileName(item.RelativePath) == lineParts[lineParts.Length - 1])
                                         {
                                             // The application prefix is removed, so the path
                                             // starts with a backslash. For example,
@@ -1025,12 +1024,12 @@ namespace CompleteSetup
                                             // "\bin\a.dll". This is why the copy loop adds it to
                                             // filePath only after trimming that path's trailing
                                             // backslash.
-                                            item.RelativePath = nonS.Replace(application, "") + notSupportedFiles[notSupportedFiles.Length - 1];
+                                            item.RelativePath = linePart.Replace(application, "") + lineParts[lineParts.Length - 1];
                                             lstFilesToInstall.Add(item.RelativePath);
                                             // The manifest line is rewritten to the target path.
                                             // The later file check then looks in the same place
                                             // the file was written.
-                                            s = nonS + notSupportedFiles[notSupportedFiles.Length - 1];
+                                            s = linePart + lineParts[lineParts.Length - 1];
                                             break;
                                         }
                                     }
@@ -1505,7 +1504,7 @@ namespace CompleteSetup
             Application.DoEvents();
         }
 
-        private void WebAppSetupForm_FormClosed(object sender, FormClosedEventArgs e)
+        private void LanvalinSchedulerSetup_FormClosed(object sender, FormClosedEventArgs e)
         {
             foreach (Form f in Application.OpenForms)
             {
@@ -1516,13 +1515,13 @@ namespace CompleteSetup
         private void rbEveryOne_CheckedChanged(object sender, EventArgs e)
         {
             labelServicesFor.Text = "Everyone";
-            seviceUser = "Everyone";
+            serviceUser = "Everyone";
         }
 
         private void rbJustme_CheckedChanged(object sender, EventArgs e)
         {
             labelServicesFor.Text = WindowsIdentity.GetCurrent().Name;
-            seviceUser = WindowsIdentity.GetCurrent().Name;
+            serviceUser = WindowsIdentity.GetCurrent().Name;
         }
 
         #region CheckService
@@ -1656,7 +1655,7 @@ namespace CompleteSetup
             labelInstall.Text = "Please wait: Installing Lanvalin Scheduler service...";
         }
 
-        private void SetLabelIFileCopyCheck()
+        private void SetLabelFileCopyCheck()
         {
             labelInstall.Text = "Please wait: checking files...";
         }
@@ -1798,7 +1797,7 @@ namespace CompleteSetup
                         s = s.Replace(application + @"\", "");
                         object[] myObjAry = new object[1];
                         myObjAry[0] = new object[] { s };
-                        this.WizardControl1.Invoke(new ChangeFileCopyCheck(SetLabelIFileCopyCheck), myObjAry);
+                        this.WizardControl1.Invoke(new ChangeFileCopyCheck(SetLabelFileCopyCheck), myObjAry);
 
                         if (!(File.Exists(folderPath + s)))
                         {
@@ -1835,7 +1834,7 @@ namespace CompleteSetup
             labelFinish.Text = "Installation was Unsuccessful. Unable to copy file:" + System.Environment.NewLine + myObjAry[0].ToString();
         }
 
-        private void SetLabelIFileCopyCheck(object[] myObjAry)
+        private void SetLabelFileCopyCheck(object[] myObjAry)
         {
             labelInstall.Text = "Please wait: verifying file " + System.Environment.NewLine + myObjAry[0].ToString();
         }
@@ -1855,10 +1854,10 @@ namespace CompleteSetup
             // locks the name and folder to its current values.
             if (cmbServices.Text == "New Scheduler Service")
             {
-                this.txtVDirName.Enabled = true;
+                this.txtServiceName.Enabled = true;
                 this.txtFolderPath.Enabled = true;
                 this.Browse.Enabled = true;
-                this.txtVDirName.Text = ROOT_FILE_PATH;
+                this.txtServiceName.Text = ROOT_FILE_PATH;
                 this.txtFolderPath.Text = @"C:\Program Files\Lanvalin\LanvalinScheduler";
                 return;
             }
@@ -1875,10 +1874,10 @@ namespace CompleteSetup
                     {
                         ManagementObject objService = new ManagementObject(@"Win32_Service.Name='" + svcMain.ServiceName + @"'");
                         objService.Get();
-                        this.txtVDirName.Enabled = false;
+                        this.txtServiceName.Enabled = false;
                         this.txtFolderPath.Enabled = false;
                         this.Browse.Enabled = false;
-                        this.txtVDirName.Text = objService.GetPropertyValue("DisplayName").ToString();
+                        this.txtServiceName.Text = objService.GetPropertyValue("DisplayName").ToString();
                         string temp = objService.GetPropertyValue("PathName").ToString();
                         this.txtFolderPath.Text = temp.Replace(@"\eWebReportsScheduler.exe", "");
                         break;

@@ -68,7 +68,7 @@ namespace CompleteSetup.Tests
             LanvalinSchedulerSetup wizard = Ui.OpenForm<LanvalinSchedulerSetup>();
             Ui.Click(wizard, "btnNext");
             Ui.Find<TextBox>(wizard, "txtFolderPath").Text = folder;
-            Ui.Find<TextBox>(wizard, "txtVDirName").Text = name;
+            Ui.Find<TextBox>(wizard, "txtServiceName").Text = name;
             Ui.Click(wizard, "btnNext");
             Ui.Click(wizard, "btnNext");
             Ui.WaitFor(() => Ui.Find<TabControl>(wizard, "WizardControl1").SelectedIndex == 4);
