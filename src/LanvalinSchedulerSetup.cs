@@ -689,7 +689,7 @@ namespace CompleteSetup
             }
             // Steps are numbered from one, so SelectedIndex + 1 is the page being left: 2 is the
             // input page, 3 the confirmation page, 4 the progress page and 5 the finished page.
-            switch ((int)(pWizard.SelectedIndex + 1))
+            switch (pWizard.SelectedIndex + 1)
             {
                 case 2:     // Get Input : this is step 1 in the wizard framework . Step 0 is the Welcome Screen
 
@@ -1093,7 +1093,7 @@ namespace CompleteSetup
                 if (status != ServiceState.NotFound && status != ServiceState.Unknown)
                 {
                     this.WizardControl1.Invoke(new ChangeLabel(SetLabelStopService));
-                    new CreateServiceDelegate(WindowsServiceInstaller.StopService).Invoke(serviceName);
+                    WindowsServiceInstaller.StopService(serviceName);
                     this.WizardControl1.Invoke(new ProgressBarMaxDelegate(ProgressBarMax));
 
                     // The loop runs 121 times, matching ProgressBarMax's limit of 120. State is
@@ -1153,8 +1153,7 @@ namespace CompleteSetup
                     Stream stream = asmb.GetManifestResourceStream(item);
                     if (item.Contains("LanvalinScheduler."))
                     {
-                        string elementFileName = item;
-                        elementFileName = elementFileName.Replace("CompleteSetup.LanvalinScheduler.", @"\");
+                        string elementFileName = item.Replace("CompleteSetup.LanvalinScheduler.", @"\");
                         string outputFileName = filePath + elementFileName;
                         OperationalResult exportAction = OperationalResult.Success;
                         TimeSpan span = new TimeSpan(0, 0, 5, 0);
@@ -1363,7 +1362,7 @@ namespace CompleteSetup
                     WindowsServiceInstaller.UpdateServicePath(serviceName, filePath + "eWebReportsScheduler.exe");
                     if (initialStatus != ServiceState.Stop)
                     {
-                        new CreateServiceDelegate(WindowsServiceInstaller.StartService).Invoke(serviceName);
+                        WindowsServiceInstaller.StartService(serviceName);
                         this.WizardControl1.Invoke(new ChangeLabel(SetLabelStartService));
                         (sender as BackgroundWorker).ReportProgress(0);
                         this.WizardControl1.Invoke(new ProgressBarMaxDelegate(ProgressBarMax));
@@ -1481,7 +1480,7 @@ namespace CompleteSetup
                 object[] myObjAry = new object[1];
                 myObjAry[0] = new object[] { ex.Message };
 
-                this.WizardControl1.Invoke(new RaiseException(RaiseThreadException), myObjAry); ;
+                this.WizardControl1.Invoke(new RaiseException(RaiseThreadException), myObjAry);
             }
         }
 
@@ -1824,7 +1823,7 @@ namespace CompleteSetup
                 object[] myObjAry = new object[1];
                 myObjAry[0] = new object[] { ex.Message };
 
-                this.WizardControl1.Invoke(new RaiseException(RaiseThreadException), myObjAry); ;
+                this.WizardControl1.Invoke(new RaiseException(RaiseThreadException), myObjAry);
                 return OperationalResult.Failure.ToString();
             }
         }
@@ -1858,7 +1857,7 @@ namespace CompleteSetup
                 this.txtFolderPath.Enabled = true;
                 this.Browse.Enabled = true;
                 this.txtServiceName.Text = ROOT_FILE_PATH;
-                this.txtFolderPath.Text = @"C:\Program Files\Lanvalin\LanvalinScheduler";
+                this.txtFolderPath.Text = DEFAULT_INSTALL_PATH;
                 return;
             }
             try
@@ -1878,8 +1877,7 @@ namespace CompleteSetup
                         this.txtFolderPath.Enabled = false;
                         this.Browse.Enabled = false;
                         this.txtServiceName.Text = objService.GetPropertyValue("DisplayName").ToString();
-                        string temp = objService.GetPropertyValue("PathName").ToString();
-                        this.txtFolderPath.Text = temp.Replace(@"\eWebReportsScheduler.exe", "");
+                        this.txtFolderPath.Text = objService.GetPropertyValue("PathName").ToString().Replace(@"\eWebReportsScheduler.exe", "");
                         break;
                     }
                 }

@@ -28,8 +28,6 @@ namespace CompleteSetup
 
                 try
                 {
-                    String path = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
-
                     Application.Run(new Setup());
                 }
                 catch
@@ -116,7 +114,7 @@ namespace CompleteSetup
 
                             // The launcher is expected to sit in the service's folder under its
                             // own assembly name.
-                            String appFileName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name.ToString() + ".exe";
+                            String appFileName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name + ".exe";
                             try
                             {
                                 String tempPath = System.Environment.GetEnvironmentVariable("TEMP") + "\\";
@@ -159,7 +157,7 @@ namespace CompleteSetup
                                 break;
                             }
 
-                            appFileName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name.ToString() + ".exe";
+                            appFileName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name + ".exe";
                             try
                             {
                                 String tempPath = System.Environment.GetEnvironmentVariable("TEMP") + "\\";
