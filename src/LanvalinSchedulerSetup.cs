@@ -1124,8 +1124,7 @@ namespace CompleteSetup
                     // with a failure message and copies nothing.
                     if (status != ServiceState.Stop)
                     {
-                        this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Lanvalin Scheduler Installation was Unsuccessful. Unable to stop Lanvalin Scheduler service at this time." });
-                        this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Unsuccessful" });
+                        this.WizardControl1.Invoke(new ChangeFinish(SetFinish), new object[] { "Lanvalin Scheduler Installation was Unsuccessful. Unable to stop Lanvalin Scheduler service at this time.", "Installation Unsuccessful" });
                         this.WizardControl1.Invoke(new WizardControlMoveNextCallback(WizardControlMoveNext));
                         return;
                     }
@@ -1393,36 +1392,30 @@ namespace CompleteSetup
                 switch (status)
                 {
                     case ServiceState.Starting:
-                        this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Lanvalin Scheduler has been successfully Installed." });
-                        this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Complete" });
+                        this.WizardControl1.Invoke(new ChangeFinish(SetFinish), new object[] { "Lanvalin Scheduler has been successfully Installed.", "Installation Complete" });
                         break;
                     case ServiceState.Run:
-                        this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Lanvalin Scheduler has been successfully Installed." });
-                        this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Complete" });
+                        this.WizardControl1.Invoke(new ChangeFinish(SetFinish), new object[] { "Lanvalin Scheduler has been successfully Installed.", "Installation Complete" });
                         break;
                     case ServiceState.NotFound:
                         status = WindowsServiceInstaller.GetServiceStatus(serviceName);
-                        this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Lanvalin Scheduler Installation was Unsuccessful." });
-                        this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Unsuccessful" });
+                        this.WizardControl1.Invoke(new ChangeFinish(SetFinish), new object[] { "Lanvalin Scheduler Installation was Unsuccessful.", "Installation Unsuccessful" });
                         break;
                     case ServiceState.Unknown:
                         status = WindowsServiceInstaller.GetServiceStatus(serviceName);
-                        this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Lanvalin Scheduler Installation was Unsuccessful." });
-                        this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Unsuccessful" });
+                        this.WizardControl1.Invoke(new ChangeFinish(SetFinish), new object[] { "Lanvalin Scheduler Installation was Unsuccessful.", "Installation Unsuccessful" });
                         break;
                     case ServiceState.Stop:
                         if (isNewInstall || (initialStatus == ServiceState.Stop))
                         {
-                            this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Since this is the first time the Scheduling Service is installed," + System.Environment.NewLine +
+                            this.WizardControl1.Invoke(new ChangeFinish(SetFinish), new object[] { "Since this is the first time the Scheduling Service is installed," + System.Environment.NewLine +
                                 "configure the service as described in the Installation Guide," + System.Environment.NewLine +
-                                "and start the service." });
-                            this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Complete" });
+                                "and start the service.", "Installation Complete" });
                         }
                         else
                         {
                             status = WindowsServiceInstaller.GetServiceStatus(serviceName);
-                            this.WizardControl1.Invoke(new ChangeText(SetFinishText), new object[] { "Lanvalin Scheduler Installation was Unsuccessful." });
-                            this.WizardControl1.Invoke(new ChangeText(SetFinishTitle), new object[] { "Installation Unsuccessful" });
+                            this.WizardControl1.Invoke(new ChangeFinish(SetFinish), new object[] { "Lanvalin Scheduler Installation was Unsuccessful.", "Installation Unsuccessful" });
                         }
                         break;
                 }
@@ -1681,9 +1674,10 @@ namespace CompleteSetup
             this.showlabelFileCopyStatus = true;
         }
 
-        private void SetFinishText(string text)
+        private void SetFinish(string text, string title)
         {
             labelFinish.Text = text;
+            tabPage5.Title = title;
         }
 
         private void SetFinishTitle(string title)
@@ -1698,6 +1692,7 @@ namespace CompleteSetup
         private delegate void Change(int i);
         private delegate void ChangeLabel();
         private delegate void ChangeText(string text);
+        private delegate void ChangeFinish(string text, string title);
         private delegate void RaiseException(object[] obj);
         private delegate void ChangeFileCopyCheck(object[] obj);
         private delegate void ChangeFinalLabel(object[] obj);
