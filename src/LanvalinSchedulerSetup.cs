@@ -1798,7 +1798,6 @@ namespace CompleteSetup
                             object[] myObjAry1 = new object[1];
                             myObjAry1[0] = new object[] { folderPath + s };
                             this.WizardControl1.Invoke(new ChangeFinalLabel(SetFinalLabel), myObjAry1);
-                            sr.Close();
                             return OperationalResult.Failure.ToString();
                         }
                     }
@@ -1814,12 +1813,15 @@ namespace CompleteSetup
             }
             catch (Exception ex)
             {
-                sr?.Close();
                 object[] myObjAry = new object[1];
                 myObjAry[0] = new object[] { ex.Message };
 
                 this.WizardControl1.Invoke(new RaiseException(RaiseThreadException), myObjAry);
                 return OperationalResult.Failure.ToString();
+            }
+            finally
+            {
+                sr?.Close();
             }
         }
 
